@@ -39,7 +39,7 @@ namespace UnityEngine
                 Send(s, "Start");
             }
             foreach (var s in scripts.Where(s => s.gameObject.activeSelf)) Send(s, "Update");
-            // The small margin keeps the sum of many frames from missing the time it should reach.
+            // The margin absorbs the rounding of summed frame times.
             foreach (var r in routines.Where(r => time + 1e-6 >= r.at).ToList())
             {
                 routines.Remove(r);

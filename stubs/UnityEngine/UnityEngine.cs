@@ -51,7 +51,7 @@ namespace UnityEngine
 
     public class GameObject
     {
-        public string name, tag = "Untagged";
+        public string name, tag;
         public int layer;
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; } = new Transform();
