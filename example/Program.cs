@@ -7,6 +7,7 @@ using UnityEngine;
 
 public static class Program
 {
+    public const float Frame = 0.02f;
     public static GameController game;
     public static PlayerController player;
     public static GameObject camera;
@@ -90,7 +91,7 @@ public static class Program
 
     public static void Wait(float seconds)
     {
-        for (int i = 0; i < Math.Round(seconds / 0.02); i++) Engine.Step(0.02f);
+        for (int i = 0; i < Math.Round(seconds / Frame); i++) Engine.Step(Frame);
     }
 
     public static void Main()
@@ -104,11 +105,11 @@ public static class Program
         {
             line = line.Trim();
             if (float.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) Wait(seconds);
-            else if (Enum.TryParse(line, out KeyCode key)) Engine.Step(0.02f, key);
+            else if (Enum.TryParse(line, out KeyCode key)) Engine.Step(Frame, key);
             else if (buttons.Contains(line))
             {
                 typeof(GameController).GetMethod(line).Invoke(game, null);
-                Engine.Step(0.02f);
+                Engine.Step(Frame);
             }
             else Console.WriteLine("unknown: " + line);
             Console.WriteLine($"player {player.transform.position} camera {camera.transform.position} shown: " +

@@ -6,7 +6,7 @@ using Xunit;
 // The engine stand-in's state is static, so every test stays in this one class.
 public class MazeTests
 {
-    const float Frame = 0.02f;
+    const float Frame = Program.Frame;
     static GameController game => Program.game;
     static PlayerController player => Program.player;
     static Vector3 position => player.transform.position;
